@@ -1,0 +1,9 @@
+namespace M2AF
+{
+    enum Alignment
+    {
+        Left,
+        Middle,
+        Right
+    }
+}
