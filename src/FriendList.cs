@@ -4,7 +4,6 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
-using M2AF.Input;
 using Microsoft.Xna.Framework.Input;
 
 namespace M2AF

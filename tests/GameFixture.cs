@@ -1,0 +1,332 @@
+using System;
+using System.Collections;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Threading;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Input;
+using Xunit;
+
+namespace M2AF.Tests
+{
+    [CollectionDefinition("Game")]
+    public class GameCollection : ICollectionFixture<GameFixture>
+    {
+    }
+
+    /// <summary>
+    /// Runs one App as Program.Main does, on a thread of its own under Xvfb, with a virtual
+    /// controller on PlayerIndex.One. The Guide's terminal reads a queue of answers and its output
+    /// is kept. Steps run on the game thread, between frames.
+    /// </summary>
+    public class GameFixture : IDisposable
+    {
+        public readonly string Folder = Directory.CreateTempSubdirectory("m2af-tests").FullName;
+        public string SaveFolder { get { return Path.Combine(Folder, "save"); } }
+        public string Container { get { return Path.Combine(SaveFolder, "M2AF - Groups"); } }
+        public readonly string Profile = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "profile.txt"));
+        internal App App;
+
+        readonly Thread thread;
+        readonly ConcurrentQueue<Action> steps = new ConcurrentQueue<Action>();
+        readonly ConcurrentQueue<string> answers = new ConcurrentQueue<string>();
+        readonly StringWriter output = new StringWriter();
+        int frame;
+        IntPtr pad;
+
+        public GameFixture()
+        {
+            Environment.SetEnvironmentVariable("M2AF_PROFILE", Path.Combine(Folder, "profile.txt"));
+            Environment.SetEnvironmentVariable("M2AF_STORAGE", SaveFolder);
+            Console.SetIn(new Answers(answers));
+            Console.SetOut(output);
+            thread = new Thread(() =>
+            {
+                using (App game = new App())
+                {
+                    App = game;
+                    game.Components.Add(new Driver(this, game));
+                    game.Run();
+                }
+            });
+            thread.Start();
+            Until(() => GamePad.GetState(PlayerIndex.One).IsConnected);
+        }
+
+        public void Dispose()
+        {
+            if (thread.IsAlive)
+                Do(() => App.Exit());
+            thread.Join(TimeSpan.FromSeconds(10));
+        }
+
+        /// <summary>
+        /// The game ran the steps of the exit tests in this process; 0 when it then ended by
+        /// itself.
+        /// </summary>
+        public static int Main(string[] args)
+        {
+            GameFixture game = new GameFixture();
+            if (args[0] == "exit")
+            {
+                game.SignIn();
+                game.Press(Buttons.DPadDown);
+                game.Type("exit");
+            }
+            else
+                game.Press(Buttons.Back);
+            return game.thread.Join(TimeSpan.FromSeconds(20)) ? 0 : 1;
+        }
+
+        #region The game thread
+        /// <summary>
+        /// Runs the steps in its Update; counts frames in its Draw, since one Draw follows the
+        /// controller's state being read afresh, and several Updates may not.
+        /// </summary>
+        class Driver : DrawableGameComponent
+        {
+            GameFixture fixture;
+
+            public Driver(GameFixture fixture, Game game) : base(game)
+            {
+                this.fixture = fixture;
+            }
+
+            public override void Update(GameTime gameTime)
+            {
+                if (fixture.pad == IntPtr.Zero)
+                    fixture.pad = Sdl.SDL_JoystickOpen(Sdl.SDL_JoystickAttachVirtual(1, 6, 15, 0));
+                Action step;
+                while (fixture.steps.TryDequeue(out step))
+                    step();
+            }
+
+            public override void Draw(GameTime gameTime)
+            {
+                Interlocked.Increment(ref fixture.frame);
+            }
+        }
+
+        public T Get<T>(Func<T> f)
+        {
+            T result = default(T);
+            Exception error = null;
+            ManualResetEventSlim done = new ManualResetEventSlim();
+            steps.Enqueue(() =>
+            {
+                try { result = f(); }
+                catch (Exception e) { error = e; }
+                done.Set();
+            });
+            DateTime end = DateTime.Now.AddSeconds(60);
+            while (!done.Wait(20))
+                Assert.True(thread.IsAlive && DateTime.Now < end, "The game has ended or stopped.");
+            if (error != null)
+                throw new Exception("Step failed on the game thread", error);
+            return result;
+        }
+
+        public void Do(Action a)
+        {
+            Get(() => { a(); return 0; });
+        }
+
+        public void Frames(int n)
+        {
+            int end = Volatile.Read(ref frame) + n;
+            while (Volatile.Read(ref frame) < end)
+            {
+                Assert.True(thread.IsAlive, "The game has ended.");
+                Thread.Sleep(5);
+            }
+        }
+
+        /// <summary>
+        /// Checks the condition once a frame, for 20 seconds at most.
+        /// </summary>
+        public void Until(Func<bool> condition, int seconds = 20)
+        {
+            DateTime end = DateTime.Now.AddSeconds(seconds);
+            while (!Get(condition))
+                Assert.True(DateTime.Now < end, "Timed out waiting for the game.");
+        }
+        #endregion
+
+        #region The controller
+        static readonly Buttons[] sdlButtons = { Buttons.A, Buttons.B, Buttons.X, Buttons.Y, Buttons.Back, Buttons.BigButton, Buttons.Start, Buttons.LeftStick, Buttons.RightStick, Buttons.LeftShoulder, Buttons.RightShoulder, Buttons.DPadUp, Buttons.DPadDown, Buttons.DPadLeft, Buttons.DPadRight };
+
+        /// <summary>
+        /// Button, or stick direction or trigger as SDL's axis and value, held down or let go.
+        /// </summary>
+        public void Hold(Buttons b, bool down)
+        {
+            int button = Array.IndexOf(sdlButtons, b);
+            Do(() =>
+            {
+                if (button >= 0)
+                    Sdl.SDL_JoystickSetVirtualButton(pad, button, (byte)(down ? 1 : 0));
+                else
+                {
+                    int axis = b == Buttons.LeftThumbstickLeft || b == Buttons.LeftThumbstickRight ? 0 : b == Buttons.LeftThumbstickUp || b == Buttons.LeftThumbstickDown ? 1 : b == Buttons.RightThumbstickUp || b == Buttons.RightThumbstickDown ? 3 : b == Buttons.LeftTrigger ? 4 : 5;
+                    int sign = b == Buttons.LeftThumbstickLeft || b == Buttons.LeftThumbstickUp || b == Buttons.RightThumbstickUp ? -1 : 1;
+                    Sdl.SDL_JoystickSetVirtualAxis(pad, axis, (short)(down ? sign * 32767 : 0));
+                }
+            });
+            Frames(2);
+        }
+
+        public void Press(params Buttons[] buttons)
+        {
+            foreach (Buttons b in buttons)
+            {
+                Hold(b, true);
+                Hold(b, false);
+            }
+        }
+
+        static class Sdl
+        {
+            /// <summary>
+            /// The SDL that MonoGame loaded: a second copy would never see this pad.
+            /// </summary>
+            static Sdl()
+            {
+                NativeLibrary.SetDllImportResolver(typeof(Sdl).Assembly, (name, assembly, path) =>
+                    NativeLibrary.Load(File.ReadLines("/proc/self/maps").Where(l => l.Contains("libSDL2")).Select(l => l.Substring(l.IndexOf('/'))).First()));
+            }
+
+            [DllImport("SDL2")]
+            public static extern int SDL_JoystickAttachVirtual(int type, int naxes, int nbuttons, int nhats);
+            [DllImport("SDL2")]
+            public static extern IntPtr SDL_JoystickOpen(int deviceIndex);
+            [DllImport("SDL2")]
+            public static extern int SDL_JoystickSetVirtualButton(IntPtr joystick, int button, byte value);
+            [DllImport("SDL2")]
+            public static extern int SDL_JoystickSetVirtualAxis(IntPtr joystick, int axis, short value);
+        }
+        #endregion
+
+        #region The terminal
+        class Answers : TextReader
+        {
+            ConcurrentQueue<string> lines;
+
+            public Answers(ConcurrentQueue<string> lines)
+            {
+                this.lines = lines;
+            }
+
+            public override string ReadLine()
+            {
+                string line;
+                return lines.TryDequeue(out line) ? line : null;
+            }
+        }
+
+        /// <summary>
+        /// Lines for the Guide's next dialogs; a dialog with none left is dismissed.
+        /// </summary>
+        public void Answer(params string[] lines)
+        {
+            foreach (string line in lines)
+                answers.Enqueue(line);
+        }
+
+        /// <summary>
+        /// What the game wrote since the last call.
+        /// </summary>
+        public string Output()
+        {
+            lock (output)
+            {
+                string s = output.ToString();
+                output.GetStringBuilder().Clear();
+                return s;
+            }
+        }
+        #endregion
+
+        #region The player
+        internal Component Focused { get { return Get(() => Field<Component>(App, "focusedComponent")); } }
+        internal Tabs Tabs { get { return Field<Tabs>(App, "component_tabs"); } }
+        internal Textfield Textfield(string tab) { return Field<Textfield>(App, "component_" + tab + "_inputTextfield"); }
+
+        /// <summary>
+        /// Back to the start screen, then A with the given profile and a save folder of its own,
+        /// until loading ends on the M2AF tab. Full version unless trial is asked for.
+        /// </summary>
+        public void SignIn(bool trial = false, string profile = null, bool keepSave = false)
+        {
+            SignOut();
+            File.WriteAllText(Path.Combine(Folder, "profile.txt"), profile ?? Profile);
+            if (!keepSave && Directory.Exists(SaveFolder))
+                Directory.Delete(SaveFolder, true);
+            Guide.SimulateTrialMode = trial;
+            Output();
+            Press(Buttons.A);
+            Until(() => GameHelper.User != null && !GameHelper.IsLoading && !GameHelper.IsSaving);
+        }
+
+        public void SignOut()
+        {
+            while (Get(() => GameHelper.User != null && Field<Component>(App, "focusedComponent").isLocked))
+                Press(Buttons.B);
+            if (Get(() => GameHelper.User != null))
+                Press(Buttons.Back);
+            Until(() => GameHelper.User == null && !GameHelper.IsSaving);
+            Guide.SimulateTrialMode = true;
+            while (answers.TryDequeue(out _)) ;
+        }
+
+        /// <summary>
+        /// A on the focused message field, and the text typed in the keyboard dialog.
+        /// </summary>
+        public void Type(string text)
+        {
+            Answer(text);
+            Press(Buttons.A);
+        }
+
+        public void SaveDone()
+        {
+            Until(() => !GameHelper.IsSaving);
+        }
+
+        public string ReadSave(string name)
+        {
+            return File.ReadAllText(Path.Combine(Container, name));
+        }
+        #endregion
+
+        #region Reading the game's own state
+        public static T Field<T>(object o, string name)
+        {
+            for (Type t = o.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+                if (f != null)
+                    return (T)f.GetValue(o);
+            }
+            throw new MissingFieldException(name);
+        }
+
+        public static T Static<T>(Type type, string name)
+        {
+            return (T)type.GetField(name, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+        }
+
+        /// <summary>
+        /// The texts that a Button draws.
+        /// </summary>
+        internal List<string> Texts(Button button)
+        {
+            return Get(() => Field<IEnumerable>(button, "text").Cast<object>().Select(t => Field<string>(t, "text")).ToList());
+        }
+        #endregion
+    }
+}
