@@ -319,6 +319,7 @@ namespace M2AF
                 }
                 // Create a new savefile
                 SaveThreadPoolCallback(new SaveState());
+                NotifyAllLoad(new SaveState());
             }
         }
 

@@ -393,9 +393,8 @@ namespace M2AF
 
         public void Reset()
         {
-            groups.Clear();
-            groupEditlists.Clear();
-            groupNames.Clear();
+            // Loading an empty state also takes the old per-group lists out of the registries.
+            Load(new SaveState());
         }
 
         public override void DrawList(SpriteBatch spriteBatch, Color color)

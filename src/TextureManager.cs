@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
@@ -33,7 +35,21 @@ namespace M2AF
 
         public void LoadFolder(string path)
         {
-            
+            // Each asset of the folder that is a texture is kept under its file name, as LoadTexture
+            // keeps it.
+            string folder = Path.Combine(AppContext.BaseDirectory, _content.RootDirectory, path.Replace('\\', Path.DirectorySeparatorChar));
+            foreach (string file in Directory.GetFiles(folder, "*.xnb"))
+            {
+                string name = Path.GetFileNameWithoutExtension(file);
+                try
+                {
+                    LoadTexture(Path.Combine(path, name), name);
+                }
+                catch (InvalidCastException)
+                {
+                    // Not a texture, such as a font or a song.
+                }
+            }
         }
         public Texture2D GetTexture(string name)
         {

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -72,15 +73,37 @@ namespace M2AF.Tests
         public static int Main(string[] args)
         {
             GameFixture game = new GameFixture();
-            if (args[0] == "exit")
+            try
             {
-                game.SignIn();
-                game.Press(Buttons.DPadDown);
-                game.Type("exit");
+                if (args[0] == "exit")
+                {
+                    game.SignIn();
+                    game.Press(Buttons.DPadDown);
+                    game.Type("exit");
+                }
+                else
+                    game.Press(Buttons.Back);
             }
-            else
-                game.Press(Buttons.Back);
+            catch (Exception)
+            {
+                // The steps stop where the game ends.
+            }
             return game.thread.Join(TimeSpan.FromSeconds(20)) ? 0 : 1;
+        }
+
+        /// <summary>
+        /// Runs Main's steps in a process of its own, since a process runs one App; its exit code.
+        /// </summary>
+        public static int RunAlone(string steps)
+        {
+            ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + typeof(GameFixture).Assembly.Location + "\" " + steps);
+            start.RedirectStandardOutput = true;
+            using (Process process = Process.Start(start))
+            {
+                process.StandardOutput.ReadToEnd();
+                process.WaitForExit();
+                return process.ExitCode;
+            }
         }
 
         #region The game thread
@@ -174,7 +197,8 @@ namespace M2AF.Tests
                 {
                     int axis = b == Buttons.LeftThumbstickLeft || b == Buttons.LeftThumbstickRight ? 0 : b == Buttons.LeftThumbstickUp || b == Buttons.LeftThumbstickDown ? 1 : b == Buttons.RightThumbstickUp || b == Buttons.RightThumbstickDown ? 3 : b == Buttons.LeftTrigger ? 4 : 5;
                     int sign = b == Buttons.LeftThumbstickLeft || b == Buttons.LeftThumbstickUp || b == Buttons.RightThumbstickUp ? -1 : 1;
-                    Sdl.SDL_JoystickSetVirtualAxis(pad, axis, (short)(down ? sign * 32767 : 0));
+                    // A trigger at rest is SDL's lowest value, a stick's is 0.
+                    Sdl.SDL_JoystickSetVirtualAxis(pad, axis, (short)(down ? sign * 32767 : axis >= 4 ? short.MinValue : 0));
                 }
             });
             Frames(2);
@@ -253,20 +277,29 @@ namespace M2AF.Tests
 
         #region The player
         internal Component Focused { get { return Get(() => Field<Component>(App, "focusedComponent")); } }
-        internal Tabs Tabs { get { return Field<Tabs>(App, "component_tabs"); } }
-        internal Textfield Textfield(string tab) { return Field<Textfield>(App, "component_" + tab + "_inputTextfield"); }
+        internal Tabs Tabs { get { return Part<Tabs>("tabs"); } }
 
         /// <summary>
-        /// Back to the start screen, then A with the given profile and a save folder of its own,
-        /// until loading ends on the M2AF tab. Full version unless trial is asked for.
+        /// One of the App's components, by the name after "component_".
         /// </summary>
-        public void SignIn(bool trial = false, string profile = null, bool keepSave = false)
+        internal T Part<T>(string name)
+        {
+            return Field<T>(App, "component_" + name);
+        }
+
+        /// <summary>
+        /// Back to the start screen, then A with the stand-in's profile and a save folder of its own,
+        /// until loading ends on the M2AF tab, the Guide's dialogs on the way answered as given.
+        /// Full version unless trial is asked for.
+        /// </summary>
+        public void SignIn(bool trial = false, bool keepSave = false, params string[] dialogs)
         {
             SignOut();
-            File.WriteAllText(Path.Combine(Folder, "profile.txt"), profile ?? Profile);
+            File.WriteAllText(Path.Combine(Folder, "profile.txt"), Profile);
             if (!keepSave && Directory.Exists(SaveFolder))
                 Directory.Delete(SaveFolder, true);
             Guide.SimulateTrialMode = trial;
+            Answer(dialogs);
             Output();
             Press(Buttons.A);
             Until(() => GameHelper.User != null && !GameHelper.IsLoading && !GameHelper.IsSaving);
@@ -290,6 +323,22 @@ namespace M2AF.Tests
         {
             Answer(text);
             Press(Buttons.A);
+        }
+
+        /// <summary>
+        /// Signs out and leaves a save of these files: name, then content, in turn.
+        /// </summary>
+        public void Seed(params string[] files)
+        {
+            SignOut();
+            if (Directory.Exists(SaveFolder))
+                Directory.Delete(SaveFolder, true);
+            for (int i = 0; i < files.Length; i += 2)
+            {
+                string path = Path.Combine(Container, files[i].Replace('\\', '/'));
+                Directory.CreateDirectory(Path.GetDirectoryName(path));
+                File.WriteAllText(path, files[i + 1]);
+            }
         }
 
         public void SaveDone()
