@@ -21,8 +21,8 @@ namespace M2AF.Tests
     }
 
     /// <summary>
-    /// Runs one App as Program.Main does, on a thread of its own under Xvfb, with a virtual
-    /// controller on PlayerIndex.One. The Guide's terminal reads a queue of answers and its output
+    /// Runs one App as Program.Main does, on a thread of its own under Xvfb, with virtual
+    /// controllers on PlayerIndex.One and Two. The Guide's terminal reads a queue of answers and its output
     /// is kept. Steps run on the game thread, between frames.
     /// </summary>
     public class GameFixture : IDisposable
@@ -38,7 +38,7 @@ namespace M2AF.Tests
         readonly ConcurrentQueue<string> answers = new ConcurrentQueue<string>();
         readonly StringWriter output = new StringWriter();
         int frame;
-        IntPtr pad;
+        IntPtr[] pads;
 
         public GameFixture()
         {
@@ -56,7 +56,7 @@ namespace M2AF.Tests
                 }
             });
             thread.Start();
-            Until(() => GamePad.GetState(PlayerIndex.One).IsConnected);
+            Until(() => GamePad.GetState(PlayerIndex.Two).IsConnected);
         }
 
         public void Dispose()
@@ -122,8 +122,8 @@ namespace M2AF.Tests
 
             public override void Update(GameTime gameTime)
             {
-                if (fixture.pad == IntPtr.Zero)
-                    fixture.pad = Sdl.SDL_JoystickOpen(Sdl.SDL_JoystickAttachVirtual(1, 6, 15, 0));
+                if (fixture.pads == null)
+                    fixture.pads = new[] { Sdl.SDL_JoystickOpen(Sdl.SDL_JoystickAttachVirtual(1, 6, 15, 0)), Sdl.SDL_JoystickOpen(Sdl.SDL_JoystickAttachVirtual(1, 6, 15, 0)) };
                 Action step;
                 while (fixture.steps.TryDequeue(out step))
                     step();
@@ -184,10 +184,12 @@ namespace M2AF.Tests
         static readonly Buttons[] sdlButtons = { Buttons.A, Buttons.B, Buttons.X, Buttons.Y, Buttons.Back, Buttons.BigButton, Buttons.Start, Buttons.LeftStick, Buttons.RightStick, Buttons.LeftShoulder, Buttons.RightShoulder, Buttons.DPadUp, Buttons.DPadDown, Buttons.DPadLeft, Buttons.DPadRight };
 
         /// <summary>
-        /// Button, or stick direction or trigger as SDL's axis and value, held down or let go.
+        /// Button, or stick direction or trigger as SDL's axis and value, held down or let go, on
+        /// controller One or, with player 1, Two.
         /// </summary>
-        public void Hold(Buttons b, bool down)
+        public void Hold(Buttons b, bool down, int player = 0)
         {
+            IntPtr pad = pads[player];
             int button = Array.IndexOf(sdlButtons, b);
             Do(() =>
             {

@@ -31,7 +31,7 @@ namespace M2AF.Tests
 
             game.Type("Hello friends");
             Assert.Equal("Hello friends", Message());
-            Assert.Contains("[Add Text]", game.Output());
+            Assert.Contains("[Add Text] Enter your message.\nText (empty for \"M2AF: \")", game.Output());
 
             game.Press(Buttons.A);
             Assert.Equal("Hello friends", Message());

@@ -116,13 +116,14 @@ namespace M2AF.Tests
         }
 
         [Fact]
-        public void Music_shuffles_three_tracks_and_the_stick_and_triggers_control_it()
+        public void Music_shuffles_three_tracks_and_the_stick_and_triggers_of_any_pad_then_the_gamers_control_it()
         {
             game.SignOut();
             Playing();
             Assert.Equal(new[] { 0, 1, 2 }, GameFixture.Static<List<int>>(typeof(MusicController), "trackRandomIndex").OrderBy(i => i));
 
-            game.Press(Buttons.RightStick);
+            game.Hold(Buttons.RightStick, true, 1);
+            game.Hold(Buttons.RightStick, false, 1);
             Assert.Equal(MediaState.Stopped, game.Get(() => MediaPlayer.State));
             game.Press(Buttons.RightStick);
             Playing();
@@ -143,6 +144,15 @@ namespace M2AF.Tests
             Assert.True(game.Get(() => MediaPlayer.PlayPosition.TotalSeconds) < 3);
 
             game.Until(() => MediaPlayer.Queue.ActiveSong == next);
+
+            game.SignIn(trial: true);
+            game.Hold(Buttons.RightStick, true, 1);
+            game.Hold(Buttons.RightStick, false, 1);
+            Assert.Equal(MediaState.Playing, game.Get(() => MediaPlayer.State));
+            game.Press(Buttons.RightStick);
+            Assert.Equal(MediaState.Stopped, game.Get(() => MediaPlayer.State));
+            game.Press(Buttons.RightStick);
+            Playing();
         }
     }
 }

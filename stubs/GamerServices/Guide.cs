@@ -104,7 +104,7 @@ namespace Microsoft.Xna.Framework.GamerServices
         {
             GuideResult result = new GuideResult(prompt != null, callback, state, answer);
             if (prompt != null)
-                Console.Write(prompt + Environment.NewLine);
+                Console.WriteLine(prompt);
             lock (pending)
                 pending.Add(result);
             return result;
