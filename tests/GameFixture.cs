@@ -22,8 +22,8 @@ namespace M2AF.Tests
 
     /// <summary>
     /// Runs one App as Program.Main does, on a thread of its own under Xvfb, with virtual
-    /// controllers on PlayerIndex.One and Two. The Guide's terminal reads a queue of answers and its output
-    /// is kept. Steps run on the game thread, between frames.
+    /// controllers on PlayerIndex.One and Two. The Guide's terminal reads a queue of answers and
+    /// its output is kept. Steps run on the game thread, between frames.
     /// </summary>
     public class GameFixture : IDisposable
     {
@@ -64,6 +64,7 @@ namespace M2AF.Tests
             if (thread.IsAlive)
                 Do(() => App.Exit());
             thread.Join(TimeSpan.FromSeconds(10));
+            Directory.Delete(Folder, true);
         }
 
         /// <summary>
