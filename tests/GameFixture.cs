@@ -89,7 +89,9 @@ namespace M2AF.Tests
             {
                 // The steps stop where the game ends.
             }
-            return game.thread.Join(TimeSpan.FromSeconds(20)) ? 0 : 1;
+            int code = game.thread.Join(TimeSpan.FromSeconds(20)) ? 0 : 1;
+            Directory.Delete(game.Folder, true);
+            return code;
         }
 
         /// <summary>
