@@ -30,12 +30,7 @@ namespace M2AF.Tests
         string Typed(string text)
         {
             game.Type(text);
-            return game.Get(() => game.App.message.GetMessage());
-        }
-
-        string[] Groups()
-        {
-            return game.Get(() => game.App.component_Groups_groupList.Groups.Select(g => g.Group.GroupName).ToArray());
+            return game.Message();
         }
 
         [Fact]
@@ -70,7 +65,7 @@ namespace M2AF.Tests
 
             Assert.Equal("2 files successfully removed!", Typed("del Squad,Team"));
             game.SaveDone();
-            Assert.Equal(new[] { "Best Friend and Creator Ever!" }, Groups());
+            Assert.Equal(new[] { "Best Friend and Creator Ever!" }, game.GroupNames());
             Assert.Equal(new[] { "Best Friend and Creator Ever!" }, Directory.GetFiles(game.Container).Select(Path.GetFileName));
 
             Assert.Equal("color 1e", Typed("color 1e"));
@@ -85,7 +80,7 @@ namespace M2AF.Tests
             Assert.Equal("print list", Typed("print list"));
             Assert.Equal("del Nobody,Nothing", Typed("del Nobody,Nothing"));
             Assert.Equal("rename Clan,Bad/Name", Typed("rename Clan,Bad/Name"));
-            Assert.Equal(new[] { "Best Friend and Creator Ever!", "Clan", "Team" }, Groups());
+            Assert.Equal(new[] { "Best Friend and Creator Ever!", "Clan", "Team" }, game.GroupNames());
 
             Assert.Equal("color 22", Typed("color 22"));
             Assert.Equal("color zf", Typed("color zf"));

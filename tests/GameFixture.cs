@@ -346,6 +346,16 @@ namespace M2AF.Tests
             }
         }
 
+        internal string Message()
+        {
+            return Get(() => App.message.GetMessage());
+        }
+
+        internal string[] GroupNames()
+        {
+            return Get(() => App.component_Groups_groupList.Groups.Select(g => g.Group.GroupName).ToArray());
+        }
+
         public void SaveDone()
         {
             Until(() => !GameHelper.IsSaving);

@@ -20,11 +20,6 @@ namespace M2AF.Tests
             list = game.Part<GroupList>("Groups_groupList");
         }
 
-        string[] Groups()
-        {
-            return game.Get(() => list.Groups.Select(g => g.Group.GroupName).ToArray());
-        }
-
         /// <summary>
         /// From the tab row to the group list, locked, on the group at the given row.
         /// </summary>
@@ -50,11 +45,11 @@ namespace M2AF.Tests
             game.Press(Buttons.Y);
             game.Press(Buttons.Y);
             Assert.Contains("[New Group]", game.Output());
-            Assert.Equal(new[] { "Best Friend and Creator Ever!", "Raid Team", "New Group", "New Group", "New Group" }, Groups());
+            Assert.Equal(new[] { "Best Friend and Creator Ever!", "Raid Team", "New Group", "New Group", "New Group" }, game.GroupNames());
             Assert.Equal(4, game.Get(() => GameFixture.Field<float>(list, "scrollPosition")));
 
             game.SignIn(keepSave: true);
-            Assert.Equal(new[] { "Best Friend and Creator Ever!", "New Group", "Raid Team" }, Groups());
+            Assert.Equal(new[] { "Best Friend and Creator Ever!", "New Group", "Raid Team" }, game.GroupNames());
         }
 
         [Fact]
@@ -111,12 +106,12 @@ namespace M2AF.Tests
             Assert.Equal("Example Gamer\n", game.ReadSave("Guild"));
 
             game.SignIn(keepSave: true);
-            Assert.Equal(new[] { "Best Friend and Creator Ever!", "Guild" }, Groups());
+            Assert.Equal(new[] { "Best Friend and Creator Ever!", "Guild" }, game.GroupNames());
             OpenList(1);
             game.Press(Buttons.X, Buttons.Y);
             game.SaveDone();
             game.Frames(3);
-            Assert.Equal(new[] { "Best Friend and Creator Ever!" }, Groups());
+            Assert.Equal(new[] { "Best Friend and Creator Ever!" }, game.GroupNames());
             Assert.Equal(0, game.Get(() => GameFixture.Field<float>(list, "scrollPosition")));
             Assert.False(File.Exists(Path.Combine(game.Container, "Guild")));
         }

@@ -18,11 +18,6 @@ namespace M2AF.Tests
             this.game = game;
         }
 
-        string Message()
-        {
-            return game.Get(() => game.App.message.GetMessage());
-        }
-
         [Fact]
         public void The_message_field_takes_the_typed_text_keeps_it_on_cancel_and_empties_on_X()
         {
@@ -30,14 +25,14 @@ namespace M2AF.Tests
             game.Press(Buttons.DPadDown);
 
             game.Type("Hello friends");
-            Assert.Equal("Hello friends", Message());
+            Assert.Equal("Hello friends", game.Message());
             Assert.Contains("[Add Text] Enter your message.\nText (empty for \"M2AF: \")", game.Output());
 
             game.Press(Buttons.A);
-            Assert.Equal("Hello friends", Message());
+            Assert.Equal("Hello friends", game.Message());
 
             game.Press(Buttons.X);
-            Assert.Equal("", Message());
+            Assert.Equal("", game.Message());
         }
 
         [Fact]
@@ -45,7 +40,7 @@ namespace M2AF.Tests
         {
             game.SignIn(trial: true);
             game.Press(Buttons.DPadDown);
-            Assert.StartsWith("M2AF: Check out the indie app", Message());
+            Assert.StartsWith("M2AF: Check out the indie app", game.Message());
 
             game.Answer("0");
             game.Press(Buttons.A);
@@ -133,7 +128,7 @@ namespace M2AF.Tests
 
             Textfield field = game.Part<Textfield>("M2AF_inputTextfield");
             float width = GameFixture.Field<Microsoft.Xna.Framework.Vector2>(field, "componentScale").X;
-            string shown = Message();
+            string shown = game.Message();
             Assert.True(shown.Split('\n').Length > 3);
             Assert.All(shown.Split('\n'), line => Assert.True(game.Get(() => ViewHelper.textSize_standard_1 * ViewHelper.mainFont.MeasureString(line).X) < width));
 

@@ -87,7 +87,7 @@ namespace M2AF.Tests
             Assert.Empty(game.Get(() => groups.Intersect(ViewHelper.backgroundDrawingComponents.OfType<GroupFriendList>())));
             Assert.Null(game.Get(() => GameHelper.User));
             Assert.Same(game.Tabs, game.Focused);
-            Assert.Equal("M2AF: ", game.Get(() => game.App.message.GetMessage()));
+            Assert.Equal("M2AF: ", game.Message());
             Assert.Empty(game.Get(() => game.App.component_Groups_groupList.Groups));
             Assert.Empty(game.Texts(game.App.gamercard));
 

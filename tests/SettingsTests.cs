@@ -40,6 +40,14 @@ namespace M2AF.Tests
             Assert.Equal(new[] { "Alice Wonder" }, game.Get(() => list.Friends.GetMarkedItems()));
         }
 
+        /// <summary>
+        /// The focused checkbox's border width over ten frames.
+        /// </summary>
+        int[] Edges(HilightCheckbox box)
+        {
+            return Enumerable.Range(0, 10).Select(i => { game.Frames(1); return game.Get(() => ViewHelper.getEdgeWidth(box, box)); }).ToArray();
+        }
+
         [Fact]
         public void Highlight_toggles_saves_and_sets_the_focused_border()
         {
@@ -48,13 +56,13 @@ namespace M2AF.Tests
             game.Press(Buttons.DPadRight, Buttons.DPadRight, Buttons.DPadDown, Buttons.DPadRight);
             Assert.Same(box, game.Focused);
             Assert.True(box.IsChecked);
-            Assert.Contains(Enumerable.Range(0, 10).Select(i => { game.Frames(1); return game.Get(() => ViewHelper.getEdgeWidth(box, box)); }), w => w > 5);
+            Assert.Contains(Edges(box), w => w > 5);
 
             game.Press(Buttons.A);
             game.SaveDone();
             Assert.False(box.IsChecked);
             Assert.Equal("0\n", game.ReadSave("Settings/hilightSelectedComponent"));
-            Assert.All(Enumerable.Range(0, 10).Select(i => { game.Frames(1); return game.Get(() => ViewHelper.getEdgeWidth(box, box)); }), w => Assert.Equal(5, w));
+            Assert.All(Edges(box), w => Assert.Equal(5, w));
 
             game.SignIn(keepSave: true);
             Assert.False(box.IsChecked);
