@@ -120,6 +120,10 @@ namespace M2AF.Tests
         {
             game.SignOut();
             Playing();
+            // MonoGame 3.8.3's OggStreamer keeps one "finish pending" flag for all songs: a song
+            // stopped in its last second, once decoded to its end, leaves it set, and the next song
+            // then ends after half a second. So the stop below comes in a track's first seconds.
+            game.Until(() => MediaPlayer.PlayPosition.TotalSeconds < 4);
             Assert.Equal(new[] { 0, 1, 2 }, GameFixture.Static<List<int>>(typeof(MusicController), "trackRandomIndex").OrderBy(i => i));
 
             game.Hold(Buttons.RightStick, true, 1);
