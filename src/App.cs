@@ -84,6 +84,7 @@ namespace M2AF
             if (e.Gamer == GameHelper.User)
             {
                 GameHelper.Reset();
+                gamePadHelper = null;
                 gamercard.Reset();
                 message.Reset();
                 focusedComponent = component_tabs;
@@ -146,6 +147,7 @@ namespace M2AF
             else
             {
                 GameHelper.Reset();
+                gamePadHelper = null;
                 gamercard.Reset();
                 message.ResetToIni();
                 focusedComponent = component_tabs;

@@ -11,6 +11,7 @@ using System.Threading;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Media;
 using Xunit;
 
 namespace M2AF.Tests
@@ -35,7 +36,7 @@ namespace M2AF.Tests
 
         readonly Thread thread;
         readonly ConcurrentQueue<Action> steps = new ConcurrentQueue<Action>();
-        readonly ConcurrentQueue<string> answers = new ConcurrentQueue<string>();
+        readonly ConcurrentQueue<Func<string>> answers = new ConcurrentQueue<Func<string>>();
         readonly StringWriter output = new StringWriter();
         int frame;
         IntPtr[] pads;
@@ -192,21 +193,26 @@ namespace M2AF.Tests
         /// </summary>
         public void Hold(Buttons b, bool down, int player = 0)
         {
+            Do(() => Set(b, down, player));
+            Frames(2);
+        }
+
+        /// <summary>
+        /// On the game thread; MonoGame reads the pad's new state at its next event pump.
+        /// </summary>
+        void Set(Buttons b, bool down, int player)
+        {
             IntPtr pad = pads[player];
             int button = Array.IndexOf(sdlButtons, b);
-            Do(() =>
+            if (button >= 0)
+                Sdl.SDL_JoystickSetVirtualButton(pad, button, (byte)(down ? 1 : 0));
+            else
             {
-                if (button >= 0)
-                    Sdl.SDL_JoystickSetVirtualButton(pad, button, (byte)(down ? 1 : 0));
-                else
-                {
-                    int axis = b == Buttons.LeftThumbstickLeft || b == Buttons.LeftThumbstickRight ? 0 : b == Buttons.LeftThumbstickUp || b == Buttons.LeftThumbstickDown ? 1 : b == Buttons.RightThumbstickUp || b == Buttons.RightThumbstickDown ? 3 : b == Buttons.LeftTrigger ? 4 : 5;
-                    int sign = b == Buttons.LeftThumbstickLeft || b == Buttons.LeftThumbstickUp || b == Buttons.RightThumbstickUp ? -1 : 1;
-                    // A trigger at rest is SDL's lowest value, a stick's is 0.
-                    Sdl.SDL_JoystickSetVirtualAxis(pad, axis, (short)(down ? sign * 32767 : axis >= 4 ? short.MinValue : 0));
-                }
-            });
-            Frames(2);
+                int axis = b == Buttons.LeftThumbstickLeft || b == Buttons.LeftThumbstickRight ? 0 : b == Buttons.LeftThumbstickUp || b == Buttons.LeftThumbstickDown ? 1 : b == Buttons.RightThumbstickUp || b == Buttons.RightThumbstickDown ? 3 : b == Buttons.LeftTrigger ? 4 : 5;
+                int sign = b == Buttons.LeftThumbstickLeft || b == Buttons.LeftThumbstickUp || b == Buttons.RightThumbstickUp ? -1 : 1;
+                // A trigger at rest is SDL's lowest value, a stick's is 0.
+                Sdl.SDL_JoystickSetVirtualAxis(pad, axis, (short)(down ? sign * 32767 : axis >= 4 ? short.MinValue : 0));
+            }
         }
 
         public void Press(params Buttons[] buttons)
@@ -237,23 +243,25 @@ namespace M2AF.Tests
             public static extern int SDL_JoystickSetVirtualButton(IntPtr joystick, int button, byte value);
             [DllImport("SDL2")]
             public static extern int SDL_JoystickSetVirtualAxis(IntPtr joystick, int axis, short value);
+            [DllImport("SDL2")]
+            public static extern void SDL_JoystickUpdate();
         }
         #endregion
 
         #region The terminal
         class Answers : TextReader
         {
-            ConcurrentQueue<string> lines;
+            ConcurrentQueue<Func<string>> lines;
 
-            public Answers(ConcurrentQueue<string> lines)
+            public Answers(ConcurrentQueue<Func<string>> lines)
             {
                 this.lines = lines;
             }
 
             public override string ReadLine()
             {
-                string line;
-                return lines.TryDequeue(out line) ? line : null;
+                Func<string> line;
+                return lines.TryDequeue(out line) ? line() : null;
             }
         }
 
@@ -263,7 +271,21 @@ namespace M2AF.Tests
         public void Answer(params string[] lines)
         {
             foreach (string line in lines)
-                answers.Enqueue(line);
+                answers.Enqueue(() => line);
+        }
+
+        /// <summary>
+        /// The next dialog's line, typed once the player has let go of the button, as at a
+        /// terminal; SDL takes the pad's new state at once, so the rest of the frame sees it.
+        /// </summary>
+        public void AnswerAfterLettingGo(Buttons b, string line)
+        {
+            answers.Enqueue(() =>
+            {
+                Set(b, false, 0);
+                Sdl.SDL_JoystickUpdate();
+                return line;
+            });
         }
 
         /// <summary>
@@ -354,6 +376,17 @@ namespace M2AF.Tests
         internal string[] GroupNames()
         {
             return Get(() => App.component_Groups_groupList.Groups.Select(g => g.Group.GroupName).ToArray());
+        }
+
+        /// <summary>
+        /// Until a track plays in its first seconds. MonoGame 3.8.3's OggStreamer keeps one "finish
+        /// pending" flag for all songs: a song stopped in its last second, once decoded to its end,
+        /// leaves it set, and the next song then ends after half a second. So tests stop the music
+        /// only early in a track.
+        /// </summary>
+        public void TrackStarted()
+        {
+            Until(() => MediaPlayer.State == MediaState.Playing && !Static<bool>(typeof(MusicController), "MusicStartIsRequested") && MediaPlayer.PlayPosition.TotalSeconds < 4);
         }
 
         public void SaveDone()

@@ -119,11 +119,7 @@ namespace M2AF.Tests
         public void Music_shuffles_three_tracks_and_the_stick_and_triggers_of_any_pad_then_the_gamers_control_it()
         {
             game.SignOut();
-            Playing();
-            // MonoGame 3.8.3's OggStreamer keeps one "finish pending" flag for all songs: a song
-            // stopped in its last second, once decoded to its end, leaves it set, and the next song
-            // then ends after half a second. So the stop below comes in a track's first seconds.
-            game.Until(() => MediaPlayer.PlayPosition.TotalSeconds < 4);
+            game.TrackStarted();
             Assert.Equal(new[] { 0, 1, 2 }, GameFixture.Static<List<int>>(typeof(MusicController), "trackRandomIndex").OrderBy(i => i));
 
             game.Hold(Buttons.RightStick, true, 1);

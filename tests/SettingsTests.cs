@@ -108,6 +108,26 @@ namespace M2AF.Tests
         }
 
         [Fact]
+        public void Removing_the_storage_device_asks_to_continue_unsaved_or_to_go_back()
+        {
+            game.SignIn();
+            game.Answer("0");
+            Directory.Delete(game.SaveFolder, true);
+            game.Until(() => GameHelper.StorageDevice == null);
+            Assert.Contains("[Storage Device] The Storage Device has been disconnected.", game.Output());
+            game.Press(Buttons.DPadRight, Buttons.DPadRight, Buttons.DPadDown, Buttons.DPadRight, Buttons.A);
+            Assert.False(game.Get(() => GameHelper.IsSaving));
+            Assert.False(Directory.Exists(game.SaveFolder));
+            Assert.NotNull(game.Get(() => GameHelper.User));
+
+            game.SignIn();
+            game.Answer("1");
+            Directory.Delete(game.SaveFolder, true);
+            game.Until(() => GameHelper.User == null);
+            Assert.Same(game.Tabs, game.Focused);
+        }
+
+        [Fact]
         public void Without_a_storage_device_Select_Device_asks_again_and_Continue_goes_on_unsaved()
         {
             Environment.SetEnvironmentVariable("M2AF_STORAGE", "");

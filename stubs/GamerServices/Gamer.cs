@@ -1,5 +1,6 @@
 // Stand-in for Xbox LIVE's gamers (a sign-in service that is not to be had here). Controller One
-// has the gamer of a plain profile file signed in; controllers Two to Four have nobody.
+// has the gamer of a plain profile file signed in; controllers Two to Four have nobody. Removing
+// the file signs that gamer out.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -51,9 +52,15 @@ namespace Microsoft.Xna.Framework.GamerServices
     public class SignedInGamer : Gamer
     {
         /// <summary>
-        /// Nobody signs out of this stand-in, so it never raises this.
+        /// Raised once on the game thread, in GamerServicesComponent.Update, when the profile file
+        /// of the gamer handed out last is removed.
         /// </summary>
         public static event EventHandler<SignedOutEventArgs> SignedOut;
+
+        /// <summary>
+        /// The gamer that the last look-up on controller One handed out, until signed out.
+        /// </summary>
+        static SignedInGamer signedIn;
 
         List<FriendGamer> friends = new List<FriendGamer>();
         GamerProfile profile = new GamerProfile();
@@ -104,7 +111,17 @@ namespace Microsoft.Xna.Framework.GamerServices
                     case "friend": gamer.friends.Add(new FriendGamer { Gamertag = value }); break;
                 }
             }
-            return gamer;
+            return signedIn = gamer;
+        }
+
+        internal static void Update()
+        {
+            SignedInGamer gamer = signedIn;
+            if (gamer == null || File.Exists(ProfilePath))
+                return;
+            signedIn = null;
+            if (SignedOut != null)
+                SignedOut(null, new SignedOutEventArgs { Gamer = gamer });
         }
 
         public List<FriendGamer> GetFriends()

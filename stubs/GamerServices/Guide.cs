@@ -77,9 +77,12 @@ namespace Microsoft.Xna.Framework.GamerServices
             return (string)((GuideResult)result).Answer;
         }
 
+        /// <summary>
+        /// Visible until a line closes it.
+        /// </summary>
         public static void ShowSignIn(int paneCount, bool onlineOnly)
         {
-            Console.WriteLine("[Sign In] Profiles are not signed in here: controller One's gamer comes from " + SignedInGamer.ProfilePath + ", and needs an Xbox LIVE profile that is not a guest.");
+            Queue("[Sign In] Profiles are not signed in here: controller One's gamer comes from " + SignedInGamer.ProfilePath + ", and needs an Xbox LIVE profile that is not a guest.\nPress Enter to close: ", null, null, line => null);
         }
 
         public static void ShowMarketplace(PlayerIndex player)

@@ -1,6 +1,6 @@
 // Stand-in for XNA's storage device: a folder on this machine. The setting M2AF_STORAGE names
 // it, else it is M2AF under the user's local data folder; set to an empty value, the selector
-// finds no device. Each container is a sub-folder.
+// finds no device. Each container is a sub-folder. Removing the folder removes the device.
 using System;
 using System.IO;
 using Microsoft.Xna.Framework.GamerServices;
@@ -10,9 +10,12 @@ namespace Microsoft.Xna.Framework.Storage
     public sealed class StorageDevice
     {
         /// <summary>
-        /// No device is plugged in or out here, so this is never raised.
+        /// Raised once on the game thread, in GamerServicesComponent.Update, when the folder of the
+        /// device selected last is removed.
         /// </summary>
         public static event EventHandler<EventArgs> DeviceChanged;
+
+        static StorageDevice selected;
 
         string folder;
 
@@ -34,8 +37,17 @@ namespace Microsoft.Xna.Framework.Storage
             return Guide.Queue(null, callback, state, line =>
             {
                 string folder = Environment.GetEnvironmentVariable("M2AF_STORAGE") ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "M2AF");
-                return folder == "" ? null : new StorageDevice(Directory.CreateDirectory(folder).FullName);
+                return selected = folder == "" ? null : new StorageDevice(Directory.CreateDirectory(folder).FullName);
             });
+        }
+
+        internal static void Update()
+        {
+            if (selected == null || selected.IsConnected)
+                return;
+            selected = null;
+            if (DeviceChanged != null)
+                DeviceChanged(null, EventArgs.Empty);
         }
 
         public static StorageDevice EndShowSelector(IAsyncResult result)
