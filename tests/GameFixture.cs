@@ -193,26 +193,21 @@ namespace M2AF.Tests
         /// </summary>
         public void Hold(Buttons b, bool down, int player = 0)
         {
-            Do(() => Set(b, down, player));
-            Frames(2);
-        }
-
-        /// <summary>
-        /// On the game thread; MonoGame reads the pad's new state at its next event pump.
-        /// </summary>
-        void Set(Buttons b, bool down, int player)
-        {
             IntPtr pad = pads[player];
             int button = Array.IndexOf(sdlButtons, b);
-            if (button >= 0)
-                Sdl.SDL_JoystickSetVirtualButton(pad, button, (byte)(down ? 1 : 0));
-            else
+            Do(() =>
             {
-                int axis = b == Buttons.LeftThumbstickLeft || b == Buttons.LeftThumbstickRight ? 0 : b == Buttons.LeftThumbstickUp || b == Buttons.LeftThumbstickDown ? 1 : b == Buttons.RightThumbstickUp || b == Buttons.RightThumbstickDown ? 3 : b == Buttons.LeftTrigger ? 4 : 5;
-                int sign = b == Buttons.LeftThumbstickLeft || b == Buttons.LeftThumbstickUp || b == Buttons.RightThumbstickUp ? -1 : 1;
-                // A trigger at rest is SDL's lowest value, a stick's is 0.
-                Sdl.SDL_JoystickSetVirtualAxis(pad, axis, (short)(down ? sign * 32767 : axis >= 4 ? short.MinValue : 0));
-            }
+                if (button >= 0)
+                    Sdl.SDL_JoystickSetVirtualButton(pad, button, (byte)(down ? 1 : 0));
+                else
+                {
+                    int axis = b == Buttons.LeftThumbstickLeft || b == Buttons.LeftThumbstickRight ? 0 : b == Buttons.LeftThumbstickUp || b == Buttons.LeftThumbstickDown ? 1 : b == Buttons.RightThumbstickUp || b == Buttons.RightThumbstickDown ? 3 : b == Buttons.LeftTrigger ? 4 : 5;
+                    int sign = b == Buttons.LeftThumbstickLeft || b == Buttons.LeftThumbstickUp || b == Buttons.RightThumbstickUp ? -1 : 1;
+                    // A trigger at rest is SDL's lowest value, a stick's is 0.
+                    Sdl.SDL_JoystickSetVirtualAxis(pad, axis, (short)(down ? sign * 32767 : axis >= 4 ? short.MinValue : 0));
+                }
+            });
+            Frames(2);
         }
 
         public void Press(params Buttons[] buttons)
@@ -282,7 +277,7 @@ namespace M2AF.Tests
         {
             answers.Enqueue(() =>
             {
-                Set(b, false, 0);
+                Sdl.SDL_JoystickSetVirtualButton(pads[0], Array.IndexOf(sdlButtons, b), 0);
                 Sdl.SDL_JoystickUpdate();
                 return line;
             });
