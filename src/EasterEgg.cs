@@ -170,9 +170,7 @@ namespace M2AF
                 // Everything after "del " is split on commas, and names are not trimmed, so "del
                 // a, b" looks for " b".
                 var groups = s.Remove(0, 4).Split(',').ToList();
-                // A single name with no comma is ignored here; at least one comma is needed before
-                // anything is removed.
-                if (groups.Count > 1)
+                if (groups.Count > 0)
                 {
                     var removeCount = program.component_Groups_groupList.RemoveGroup(groups);
                     // A null count means the removal was rejected, and the input is echoed

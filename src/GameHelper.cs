@@ -231,7 +231,7 @@ namespace M2AF
                 if (!defaultContainer.DirectoryExists("Banlist"))
                 {
                     defaultContainer.CreateDirectory("Banlist");
-                    defaultContainer.CreateFile("Banlist\\list");
+                    defaultContainer.CreateFile("Banlist\\list").Dispose();
                 }
                 else
                 {
@@ -282,21 +282,27 @@ namespace M2AF
                 foreach (string filename in defaultContainer.GetFileNames())
                 {
                     Group group = new Group(filename);
-                    file = new StreamReader(defaultContainer.OpenFile(filename, FileMode.Open));
-                    while (!file.EndOfStream)
+                    // Closed by using as well, so that a read error leaves no file open in the
+                    // container that the catch below deletes.
+                    using (file = new StreamReader(defaultContainer.OpenFile(filename, FileMode.Open)))
                     {
-                        string s = file.ReadLine();
-                        if (allFriends.Contains(s))
-                            group.Add(s);
-                        else
+                        while (!file.EndOfStream)
                         {
-                            saveAfterInit = true;
-                            // One message box per dropped member; each is ended in
-                            // PlayerRemovedCallback.
-                            result = Guide.BeginShowMessageBox(User.PlayerIndex, "Friend Error", s + " is no longer on your Friend List, and therefore you're not able to keep him/her in any list.", new List<string>() { "OK" }, 0, MessageBoxIcon.Error, PlayerRemovedCallback, null);
+                            string s = file.ReadLine();
+                            if (allFriends.Contains(s))
+                                group.Add(s);
+                            else
+                            {
+                                saveAfterInit = true;
+                                // The Guide refuses a second dialog while one is visible, so only
+                                // the first dropped member gets a message box, which is ended in
+                                // PlayerRemovedCallback; the others are dropped without one.
+                                if (!Guide.IsVisible)
+                                    result = Guide.BeginShowMessageBox(User.PlayerIndex, "Friend Error", s + " is no longer on your Friend List, and therefore you're not able to keep him/her in any list.", new List<string>() { "OK" }, 0, MessageBoxIcon.Error, PlayerRemovedCallback, null);
+                            }
                         }
+                        file.Close();
                     }
-                    file.Close();
                     saveState.AddGroup(group);
                 }
 

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
@@ -33,8 +34,9 @@ namespace M2AF
 
             Gamer = gamer;
             // Completes later in EndGetProfile through a callback that runs off the calling
-            // thread.
-            Gamer.BeginGetProfile(EndGetProfile, null);
+            // thread. It holds the lock that Draw takes, so the card is never drawn while its
+            // parts are being added.
+            Gamer.BeginGetProfile(result => { lock (this) EndGetProfile(result); }, null);
         }
 
         public void EndGetProfile(IAsyncResult result)
@@ -60,7 +62,8 @@ namespace M2AF
             }
 
             // A scale of 1.5625 turns a 64-pixel picture into 100 pixels.
-            AddImage(Texture2D.FromStream(device, gamerProfile.GetGamerPicture()), Vector2.Zero, Vector2.Zero, new Vector2(1.5625f));
+            using (Stream gamerPicture = gamerProfile.GetGamerPicture())
+                AddImage(Texture2D.FromStream(device, gamerPicture), Vector2.Zero, Vector2.Zero, new Vector2(1.5625f));
 
             AddText("Rep ", new Vector2(110f, 50f / 3), Alignment.Left, ViewHelper.textSize_standard_1);
             // Gold bar 30 pixels long for each reputation point; the mask drawn next over it is
@@ -80,6 +83,12 @@ namespace M2AF
             base.Reset();
 
             Gamer = null;
+        }
+
+        public override void Draw(SpriteBatch spriteBatch, Component focusedComponent, Vector2 universalOffset)
+        {
+            lock (this)
+                base.Draw(spriteBatch, focusedComponent, universalOffset);
         }
 
         public override void Update(GamePadHelper gamePadHelper)

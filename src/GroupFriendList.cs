@@ -53,8 +53,8 @@ namespace M2AF
                 //Exit
                 if (gamePadHelper.IsButtonDown(Buttons.B))
                 {
-                    // Hands focus back by unlocking the parent list and returning it to Main.
-                    // GroupList sees this state change straight after the call.
+                    // Hands input back to the parent list, locked in Main as it was when the group
+                    // was opened. GroupList sees this state change straight after the call.
                     groupList.isLocked = true;
                     groupList.CurrentState = GroupList.State.Main;
                 }

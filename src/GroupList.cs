@@ -166,6 +166,12 @@ namespace M2AF
                     // The index is looked up by name, which relies on names being unique. With two
                     // groups of the same name the first one is removed.
                     int doomedIndex = groupNames.IndexOf(groups[i].Group.GroupName);
+                    // Its lists leave the subscriber and background-drawing registries too, as in
+                    // Load.
+                    GameHelper.Desubscribe(groups[doomedIndex]);
+                    ViewHelper.backgroundDrawingComponents.Remove(groups[doomedIndex]);
+                    GameHelper.Desubscribe(groupEditlists[doomedIndex]);
+                    ViewHelper.backgroundDrawingComponents.Remove(groupEditlists[doomedIndex]);
                     groupNames.RemoveAt(doomedIndex);
                     groupEditlists.RemoveAt(doomedIndex);
                     groups.RemoveAt(doomedIndex);
@@ -256,7 +262,11 @@ namespace M2AF
                     if (ur.delete)
                     {
                         // Removes the group at the same index from all three parallel lists to
-                        // keep them aligned.
+                        // keep them aligned, and its lists from the registries, as in Load.
+                        GameHelper.Desubscribe(groups[Index]);
+                        ViewHelper.backgroundDrawingComponents.Remove(groups[Index]);
+                        GameHelper.Desubscribe(groupEditlists[Index]);
+                        ViewHelper.backgroundDrawingComponents.Remove(groupEditlists[Index]);
                         groupNames.RemoveAt(Index);
                         groupEditlists.RemoveAt(Index);
                         groups.RemoveAt(Index);

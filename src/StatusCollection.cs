@@ -28,8 +28,8 @@ namespace M2AF
         public StatusCollection(List<string> items, bool initialStatus)
         {
             this.items = items;
-            // initialStatus is not applied, so every flag starts false.
             this.status = new bool[Count];
+            MarkAll(initialStatus, null);
         }
 
         public bool IsMarked(int index)

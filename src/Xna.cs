@@ -24,8 +24,8 @@ namespace M2AF
         {
             Vector3 translationPart = new Vector3(translation, 0);
             Vector3 rotationPart = new Vector3(rotation, 0);
-            // Scale z is 0, which flattens any z coordinate.
-            Vector3 scalePart = new Vector3(scale, 0);
+            // Scale z is 1 so z values are kept and the matrix can be inverted.
+            Vector3 scalePart = new Vector3(scale, 1);
 
             Matrix translationMatrix = Matrix.CreateTranslation(translationPart);
             Matrix rotationMatrix = Matrix.CreateRotationZ(rotationPart.X)*Matrix.CreateRotationY(rotationPart.Y)*Matrix.CreateRotationX(rotationPart.Z);

@@ -66,6 +66,7 @@ namespace M2AF.Tests
             Assert.Equal("2 files successfully removed!", Typed("del Squad,Team"));
             game.SaveDone();
             Assert.Equal(new[] { "Best Friend and Creator Ever!" }, game.GroupNames());
+            Assert.Equal(0, game.StrayGroupLists());
             Assert.Equal(new[] { "Best Friend and Creator Ever!" }, Directory.GetFiles(game.Container).Select(Path.GetFileName));
 
             Assert.Equal("color 1e", Typed("color 1e"));

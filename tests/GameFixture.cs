@@ -374,6 +374,21 @@ namespace M2AF.Tests
         }
 
         /// <summary>
+        /// Group lists still drawn on the background or given saves and loads, beside those of the
+        /// groups that the group list holds.
+        /// </summary>
+        internal int StrayGroupLists()
+        {
+            return Get(() =>
+            {
+                GroupList list = App.component_Groups_groupList;
+                List<object> own = list.Groups.Concat<object>(Field<IEnumerable>(list, "groupEditlists").Cast<object>()).ToList();
+                return ViewHelper.backgroundDrawingComponents.Concat<object>(Static<List<IStorageClient>>(typeof(GameHelper), "observers"))
+                    .Count(c => (c is GroupFriendList || c is GroupEditList) && !own.Contains(c));
+            });
+        }
+
+        /// <summary>
         /// Until a track plays in its first seconds. MonoGame 3.8.3's OggStreamer keeps one "finish
         /// pending" flag for all songs: a song stopped in its last second, once decoded to its end,
         /// leaves it set, and the next song then ends after half a second. So tests stop the music

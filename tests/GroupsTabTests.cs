@@ -112,6 +112,7 @@ namespace M2AF.Tests
             game.SaveDone();
             game.Frames(3);
             Assert.Equal(new[] { "Best Friend and Creator Ever!" }, game.GroupNames());
+            Assert.Equal(0, game.StrayGroupLists());
             Assert.Equal(0, game.Get(() => GameFixture.Field<float>(list, "scrollPosition")));
             Assert.False(File.Exists(Path.Combine(game.Container, "Guild")));
         }

@@ -45,7 +45,7 @@ namespace M2AF.Tests
             Assert.Equal(-1f, XnaVector2Helper.Cross(Vector2.UnitY, Vector2.UnitX));
 
             Matrix trs = MatrixHelper.From_TRS(new Vector2(10, 20), new Vector2(MathHelper.PiOver2, 0), new Vector2(2, 3));
-            AssertNear(new Vector3(7, 22, 0), Vector3.Transform(new Vector3(1, 1, 5), trs));
+            AssertNear(new Vector3(7, 22, 5), Vector3.Transform(new Vector3(1, 1, 5), trs));
 
             AssertNear(new Vector3(11, 2, 0), Vector3.Transform(new Vector3(2, 1, 0), MatrixHelper.CreateRotation(MathHelper.PiOver2, new Vector2(10, 0), Vector2.One)));
             AssertNear(new Vector3(3, 3, 5), Vector3.Transform(new Vector3(2, 2, 5), MatrixHelper.CreateScale(new Vector2(2, 2), Vector2.Zero, Vector2.One)));

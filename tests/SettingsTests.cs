@@ -80,13 +80,15 @@ namespace M2AF.Tests
         [Fact]
         public void Loading_drops_a_friend_no_longer_on_the_list_and_saves_without_them()
         {
-            game.Seed("Banlist\\list", "Gone Friend\nAlice Wonder\n", "Settings\\hilightSelectedComponent", "1\n", "Clan", "Gone Friend\nBob Builder\n");
+            game.Seed("Banlist\\list", "Gone Friend\nAlice Wonder\n", "Settings\\hilightSelectedComponent", "1\n", "Clan", "Gone Friend\nBob Builder\n", "Team", "Lost Friend\nAlice Wonder\n");
             game.SignIn(keepSave: true);
-            Assert.Contains("[Friend Error] Gone Friend is no longer on your Friend List", game.Output());
+            // One box: XNA's Guide refuses a second dialog while the first is visible.
+            Assert.StartsWith(" Gone Friend is no longer on your Friend List", Assert.Single(game.Output().Split("[Friend Error]").Skip(1)));
 
             game.SaveDone();
             Assert.Equal("Alice Wonder\n", game.ReadSave("Banlist/list"));
             Assert.Equal("Bob Builder\n", game.ReadSave("Clan"));
+            Assert.Equal("Alice Wonder\n", game.ReadSave("Team"));
             Assert.Equal("Example Gamer\n", game.ReadSave("Best Friend and Creator Ever!"));
         }
 
