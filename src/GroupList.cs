@@ -166,12 +166,7 @@ namespace M2AF
                     // The index is looked up by name, which relies on names being unique. With two
                     // groups of the same name the first one is removed.
                     int doomedIndex = groupNames.IndexOf(groups[i].Group.GroupName);
-                    // Its lists leave the subscriber and background-drawing registries too, as in
-                    // Load.
-                    GameHelper.Desubscribe(groups[doomedIndex]);
-                    ViewHelper.backgroundDrawingComponents.Remove(groups[doomedIndex]);
-                    GameHelper.Desubscribe(groupEditlists[doomedIndex]);
-                    ViewHelper.backgroundDrawingComponents.Remove(groupEditlists[doomedIndex]);
+                    Unregister(doomedIndex);
                     groupNames.RemoveAt(doomedIndex);
                     groupEditlists.RemoveAt(doomedIndex);
                     groups.RemoveAt(doomedIndex);
@@ -197,6 +192,18 @@ namespace M2AF
             }
             else
                 return null;
+        }
+
+        /// <summary>
+        /// Takes the lists of the group at index out of the subscriber and background-drawing
+        /// registries, as Load does, before the group is removed.
+        /// </summary>
+        private void Unregister(int index)
+        {
+            GameHelper.Desubscribe(groups[index]);
+            ViewHelper.backgroundDrawingComponents.Remove(groups[index]);
+            GameHelper.Desubscribe(groupEditlists[index]);
+            ViewHelper.backgroundDrawingComponents.Remove(groupEditlists[index]);
         }
 
         public bool RenameGroup(string groupname, string newName)
@@ -262,11 +269,8 @@ namespace M2AF
                     if (ur.delete)
                     {
                         // Removes the group at the same index from all three parallel lists to
-                        // keep them aligned, and its lists from the registries, as in Load.
-                        GameHelper.Desubscribe(groups[Index]);
-                        ViewHelper.backgroundDrawingComponents.Remove(groups[Index]);
-                        GameHelper.Desubscribe(groupEditlists[Index]);
-                        ViewHelper.backgroundDrawingComponents.Remove(groupEditlists[Index]);
+                        // keep them aligned.
+                        Unregister(Index);
                         groupNames.RemoveAt(Index);
                         groupEditlists.RemoveAt(Index);
                         groups.RemoveAt(Index);
