@@ -18,8 +18,8 @@ namespace M2AF
             get { return friends; }
         }
 
-        ButtonInstruction unfocusedInstruction = new ButtonInstruction(new string[]{ "'" }, new string[]{ "Select" });
-        ButtonInstruction focusedInstruction = new ButtonInstruction(new string[] { "'", ")", "&" },
+        ButtonInstruction unfocusedInstruction = new ButtonInstruction(new string[]{ ButtonInstruction.A }, new string[]{ "Select" });
+        ButtonInstruction focusedInstruction = new ButtonInstruction(new string[] { ButtonInstruction.A, ButtonInstruction.B, ButtonInstruction.X },
             new string[] { "Toggle status", "Done", "Unmark all" }, false);
 
         public BanList(GraphicsDevice device)

@@ -61,7 +61,7 @@ namespace M2AF
                     spriteBatch.DrawString(ViewHelper.mainFont, functionName[i], pos, EasterEgg.GetForegroundColor(), 0, ViewHelper.mainFont.MeasureString(functionName[i]) / 2f, ViewHelper.textSize_standard_1, SpriteEffects.None, 0);
 
                     float textSize = 0.5f;
-                    if (buttonName[i] == "\"")
+                    if (buttonName[i] == RS)
                         textSize = 0.3f;
                     // The glyph origin is moved by half the scaled label width, divided by the
                     // glyph's own scale because the origin is in unscaled units, so the glyph sits

@@ -29,10 +29,9 @@ namespace M2AF
 
         public FriendList(GraphicsDevice device)
         {
-            // The quoted symbols are button glyph keys passed to ButtonInstruction, paired by
-            // position with the label text.
-            unfocusedInstruction = new ButtonInstruction(new string[]{"'", "&"}, new string[]{"Select", "Unmark all"});
-            focusedInstruction = new ButtonInstruction(new string[]{"'", ")", "&"}, new string[]{"Toggle status", "Done", "Unmark all"}, false);
+            // The button glyph keys are paired by position with the label text.
+            unfocusedInstruction = new ButtonInstruction(new string[]{ButtonInstruction.A, ButtonInstruction.X}, new string[]{"Select", "Unmark all"});
+            focusedInstruction = new ButtonInstruction(new string[]{ButtonInstruction.A, ButtonInstruction.B, ButtonInstruction.X}, new string[]{"Toggle status", "Done", "Unmark all"}, false);
 
             //Position
             componentPosition = new Vector2(4.2f * ViewHelper.screenSize.X / 8, (2.2f * ViewHelper.screenSize.Y) / 6);

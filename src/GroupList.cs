@@ -80,10 +80,10 @@ namespace M2AF
             groupNames = new List<string>();
             currentState = State.Main;
 
-            Instruction_Unfocused = new ButtonInstruction(new string[] { "'" }, new string[] { "Select" });
-            Instruction_Focused = new ButtonInstruction(new string[] { "'", ")", "&", "(" }, new string[] { "Select group", "Back", "Edit group", "Create new group" }, false);
-            Instruction_Sub = new ButtonInstruction(new string[] { ")", "\"" }, new string[] { "Back", "Scroll List" });
-            Instruction_EditGroup = new ButtonInstruction(new string[] { "'", ")", "&", "(", "*" }, new string[] { "Toggle status", "Done", "Unmark all", "Delete group", "Change name" }, false);
+            Instruction_Unfocused = new ButtonInstruction(new string[] { ButtonInstruction.A }, new string[] { "Select" });
+            Instruction_Focused = new ButtonInstruction(new string[] { ButtonInstruction.A, ButtonInstruction.B, ButtonInstruction.X, ButtonInstruction.Y }, new string[] { "Select group", "Back", "Edit group", "Create new group" }, false);
+            Instruction_Sub = new ButtonInstruction(new string[] { ButtonInstruction.B, ButtonInstruction.RS }, new string[] { "Back", "Scroll List" });
+            Instruction_EditGroup = new ButtonInstruction(new string[] { ButtonInstruction.A, ButtonInstruction.B, ButtonInstruction.X, ButtonInstruction.Y, ButtonInstruction.RB }, new string[] { "Toggle status", "Done", "Unmark all", "Delete group", "Change name" }, false);
 
             //Position
             componentPosition = new Vector2(4.2f * ViewHelper.screenSize.X / 8, (2.2f * ViewHelper.screenSize.Y) / 6);

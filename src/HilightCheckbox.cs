@@ -23,7 +23,7 @@ namespace M2AF
         public HilightCheckbox()
         {
             componentPosition = new Vector2(4.2f * ViewHelper.screenSize.X / 8, 1.6f * ViewHelper.screenSize.Y / 6);
-            Instruction = new ButtonInstruction(new string[] { "'" }, new string[] { "Toggle" });
+            Instruction = new ButtonInstruction(new string[] { ButtonInstruction.A }, new string[] { "Toggle" });
 
             GameHelper.Subscribe(this);
         }

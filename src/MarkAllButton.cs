@@ -30,7 +30,7 @@ namespace M2AF
             // alignment.
             AddText("Mark all!", scale / 2, Alignment.Middle, ViewHelper.textSize_standard_1);
 
-            Instruction = new ButtonInstruction(new string[] { "'" }, new string[] { "Mark all" });
+            Instruction = new ButtonInstruction(new string[] { ButtonInstruction.A }, new string[] { "Mark all" });
         }
 
         public override void Update(GamePadHelper gamePadHelper)

@@ -14,7 +14,7 @@ namespace M2AF
         FriendList friendlist;
         GroupList grouplist;
 
-        public static ButtonInstruction Instruction_Send = new ButtonInstruction(new string[] { "'" }, new string[] { "Send!" }), Instruction_SelectGroup = new ButtonInstruction(new string[] { "'" }, new string[] { "Select group." });
+        public static ButtonInstruction Instruction_Send = new ButtonInstruction(new string[] { ButtonInstruction.A }, new string[] { "Send!" }), Instruction_SelectGroup = new ButtonInstruction(new string[] { ButtonInstruction.A }, new string[] { "Select group." });
 
         public SendMessageButton(Textfield message, FriendList friendlist) : base(new Vector2(1 * ViewHelper.screenSize.X / 8, (4.3f * ViewHelper.screenSize.Y) / 6))
         {

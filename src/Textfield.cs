@@ -23,8 +23,8 @@ namespace M2AF
 
         public Textfield(Message message)
         {
-            trialVersionInstruction = new ButtonInstruction(new string[] { "'", "&" }, new string[] { "Buy Game", "Buy Game" });
-            defaultInstruction = new ButtonInstruction(new string[] { "'", "&" }, new string[] { "Edit text", "Reset text" });
+            trialVersionInstruction = new ButtonInstruction(new string[] { ButtonInstruction.A, ButtonInstruction.X }, new string[] { "Buy Game", "Buy Game" });
+            defaultInstruction = new ButtonInstruction(new string[] { ButtonInstruction.A, ButtonInstruction.X }, new string[] { "Edit text", "Reset text" });
 
             //Position
             componentPosition = new Vector2(1 * ViewHelper.screenSize.X / 8, (2.2f * ViewHelper.screenSize.Y) / 6);
