@@ -50,12 +50,12 @@ namespace M2AF
         }
 
         /// <summary>
-        /// When useDelegate is true the image is tinted with the current background colour instead
-        /// of the tint, so it follows colour changes.
+        /// When useBackgroundColor is true the image is tinted with the current background colour
+        /// instead of the tint, so it follows colour changes.
         /// </summary>
-        public void AddImage(Texture2D texture, Vector2 position, Vector2 origin, Vector2 scale, bool useDelegate)
+        public void AddImage(Texture2D texture, Vector2 position, Vector2 origin, Vector2 scale, bool useBackgroundColor)
         {
-            this.texture.Add(new Image(texture, position, origin, scale, useDelegate));
+            this.texture.Add(new Image(texture, position, origin, scale, useBackgroundColor));
         }
 
         public void AddText(string text, Vector2 position, Alignment alignment, float scale)
@@ -104,7 +104,7 @@ namespace M2AF
         {
             for (int i = 0; i < texture.Count; i++)
             {
-                spriteBatch.Draw(texture[i].texture, universalOffset + componentPosition + texture[i].position, null, texture[i].useDelegate ? EasterEgg.GetBackgroundColor() : texture[i].tint, 0f, texture[i].origin, texture[i].scale,
+                spriteBatch.Draw(texture[i].texture, universalOffset + componentPosition + texture[i].position, null, texture[i].useBackgroundColor ? EasterEgg.GetBackgroundColor() : texture[i].tint, 0f, texture[i].origin, texture[i].scale,
                     SpriteEffects.None, 0f);
             }
 
@@ -146,7 +146,7 @@ namespace M2AF
             public Vector2 origin;
             public Vector2 scale;
             public Color tint;
-            public bool useDelegate = false; // Poorly named.
+            public bool useBackgroundColor = false;
 
             public Image(Texture2D texture, Vector2 position, Vector2 origin, Vector2 scale, Color tint)
             {
@@ -157,14 +157,14 @@ namespace M2AF
                 this.tint = tint;
             }
 
-            public Image(Texture2D texture, Vector2 position, Vector2 origin, Vector2 scale, bool useDelegate)
+            public Image(Texture2D texture, Vector2 position, Vector2 origin, Vector2 scale, bool useBackgroundColor)
             {
                 this.texture = texture;
                 this.position = position;
                 this.origin = origin;
                 this.scale = scale;
                 this.tint = Color.White;
-                this.useDelegate = useDelegate;
+                this.useBackgroundColor = useBackgroundColor;
             }
         }
 

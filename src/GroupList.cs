@@ -381,7 +381,7 @@ namespace M2AF
         {
             // A character is accepted only when it is not a path character, not a separator, not a
             // Unicode symbol, and can be drawn by the main font.
-            char[] unvalidChar = Path.GetInvalidPathChars();
+            char[] invalidPathChars = Path.GetInvalidPathChars();
             //null, \, /, :, *, ?, ", <, > and | cover Invalid Paths too and unidentified symbols.
             char[] additionalChar = { '$', '^', '~', '£', '¤', '¥', '×' };
 
@@ -392,7 +392,7 @@ namespace M2AF
                 if (additionalChar.Contains(character))
                     continue;
 
-                if (unvalidChar.Contains(character) || 
+                if (invalidPathChars.Contains(character) || 
                     character == Path.AltDirectorySeparatorChar || 
                     character == Path.DirectorySeparatorChar || 
                     character == Path.PathSeparator || 

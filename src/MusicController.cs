@@ -27,7 +27,7 @@ namespace M2AF
         static List<Song> tracks = new List<Song>();
         static List<int> trackRandomIndex = new List<int>();
         static int trackIndex = -1;
-        static GamePadHelper[] gph = new GamePadHelper[] { new GamePadHelper(PlayerIndex.One), new GamePadHelper(PlayerIndex.Two), new GamePadHelper(PlayerIndex.Three), new GamePadHelper(PlayerIndex.Four) };
+        static GamePadHelper[] gamePadHelpers = new GamePadHelper[] { new GamePadHelper(PlayerIndex.One), new GamePadHelper(PlayerIndex.Two), new GamePadHelper(PlayerIndex.Three), new GamePadHelper(PlayerIndex.Four) };
 
         public MusicController(ContentManager Content)
         {
@@ -136,7 +136,7 @@ namespace M2AF
         /// </summary>
         public void Handle()
         {
-            foreach (GamePadHelper gamePadHelper in gph)
+            foreach (GamePadHelper gamePadHelper in gamePadHelpers)
             {
                 if (MediaPlayer.GameHasControl && !MusicStartIsRequested && gamePadHelper.IsButtonDown(Buttons.RightStick))
                 {

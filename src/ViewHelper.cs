@@ -15,17 +15,17 @@ namespace M2AF
         public static Texture2D blankTexture;
         public static List<DrawableList> backgroundDrawingComponents = new List<DrawableList>();
 
-        public static Color getColor(Component f, Component o)
+        public static Color getColor(Component focusedComponent, Component component)
         {
             // Unfocused components blend the foreground colour halfway toward white when it is
             // dark and toward black when it is light.
-            return f == o ? EasterEgg.GetForegroundColor() : Color.Lerp(EasterEgg.GetForegroundColor(), EasterEgg.GetForegroundColor().ToVector3().Length() < 0.5f ? Color.White : Color.Black, 0.5f);
+            return focusedComponent == component ? EasterEgg.GetForegroundColor() : Color.Lerp(EasterEgg.GetForegroundColor(), EasterEgg.GetForegroundColor().ToVector3().Length() < 0.5f ? Color.White : Color.Black, 0.5f);
         }
-        public static int getEdgeWidth(Component f, Component o)
+        public static int getEdgeWidth(Component focusedComponent, Component component)
         {
             // With highlighting on, the focused edge pulses between 5 and 9 pixels.
             // HilightCheckbox must be set before anything is drawn.
-            return f == o && GameHelper.HilightCheckbox.IsChecked ? (int)(defaultEdgeWidth + 2 + 2 * Math.Sin(750 * backgroundScroll)) : defaultEdgeWidth;
+            return focusedComponent == component && GameHelper.HilightCheckbox.IsChecked ? (int)(defaultEdgeWidth + 2 + 2 * Math.Sin(750 * backgroundScroll)) : defaultEdgeWidth;
         }
     }
 }
