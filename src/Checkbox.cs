@@ -28,7 +28,7 @@ namespace M2AF
         }
         public void Draw(SpriteBatch spriteBatch, Vector2 offset, Color color, bool marked)
         {
-            base.Draw(spriteBatch, offset, color, 5);
+            base.Draw(spriteBatch, offset, color, ViewHelper.defaultEdgeWidth);
             if (marked)
                 spriteBatch.Draw(checkboxMarker, offset, null, Color.White, 0, new Vector2(5, 8), 1, SpriteEffects.None, 0);
         }

@@ -386,7 +386,7 @@ namespace M2AF
             }
         }
 
-        public static bool IsInitialized { get { return !(user == null); } }
+        public static bool IsInitialized { get { return user != null; } }
         public static bool IsLoading { get { return isLoading; } }
         public static bool IsSaving { get { return isSaving; } }
 

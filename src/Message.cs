@@ -1,4 +1,3 @@
-using System.Linq;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.GamerServices;
 
@@ -47,7 +46,7 @@ namespace M2AF
                     // Backs up to a space to break the line. If no space is found within about 12
                     // characters, the break is forced at end - 2.
                     int word = end - 2;
-                    while (s.ElementAt<char>(end) != ' ')
+                    while (s[end] != ' ')
                     {
                         //The maximum lenght of each word is 10 characters
                         if (end < word - 10)

@@ -17,7 +17,6 @@ namespace M2AF
 
         public Tabs()
         {
-            tab = new List<Tab>();
             componentPosition = new Vector2(ViewHelper.screenSize.X / 8, ViewHelper.screenSize.Y / 6);
 
             Instruction = ButtonInstruction.Empty;
@@ -87,7 +86,7 @@ namespace M2AF
             }
             if (TabTransition != null)
             {
-                TabTransition = (float)(TabTransition * 0.8f);
+                TabTransition = TabTransition * 0.8f;
                 if (Math.Abs((float)TabTransition) < 0.0001f)
                 {
                     TabTransition = null;
